@@ -1,0 +1,7 @@
+/// <summary>
+/// Wraps the version int so it can be serialized as an object.
+/// </summary>
+public class SerializableGameVersion
+{
+	public int Value;
+}
