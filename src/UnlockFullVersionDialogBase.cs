@@ -108,9 +108,9 @@ public abstract class UnlockFullVersionDialogBase : Dialog
         if (!IsInteractive)
             return;
 
-        // A successful license closes this dialog without raising OnAppUnlock. Back from the
-        // license dialog leaves this dialog open.
-        InsertLicenseDialogBase.Create(response => { Close(false); });
+        // A successful license unlocks the app through OnAppUnlocked, which raises OnAppUnlock and
+        // closes this dialog. Back from the license dialog leaves this dialog open.
+        InsertLicenseDialogBase.Create(response => { OnAppUnlocked(); });
     }
 
     protected virtual void OnTrialButtonClick()
