@@ -1,6 +1,7 @@
-// Stand-in for Unity's legacy Animation component and its states. (Declared; the audio work fills it.)
-using System;
+// Stand-in for Unity's legacy Animation component and its states: the states hold their values,
+// nothing plays them, and a host adds a clip of a given length with AddClip.
 using System.Collections;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -15,15 +16,31 @@ namespace UnityEngine
 
     public class AnimationState
     {
-        public float speed;
+        public float speed = 1f;
         public float time;
-        public float normalizedTime;
-        public float length;
         public WrapMode wrapMode;
+
+        public string name { get; internal set; }
+        public float length { get; internal set; }
+
+        public float normalizedTime
+        {
+            get { return length > 0f ? time / length : 0f; }
+            set { time = value * length; }
+        }
     }
 
     public class Animation : Behaviour, IEnumerable
     {
-        public IEnumerator GetEnumerator() => throw new NotImplementedException();
+        private readonly List<AnimationState> states = new List<AnimationState>();
+
+        public AnimationState AddClip(string name, float length)
+        {
+            var state = new AnimationState { name = name, length = length };
+            states.Add(state);
+            return state;
+        }
+
+        public IEnumerator GetEnumerator() => states.GetEnumerator();
     }
 }
