@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Extras of a button. (Declared; the localization work fills it.)
+/// Extras of a button: the translation id of its tooltip.
 /// </summary>
 public class ButtonAddons : MonoBehaviour
 {
