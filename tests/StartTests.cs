@@ -15,7 +15,8 @@ public class StartTests
         TestWorld.Steps(40);
     }
 
-    private static string Label(string button) => TestWorld.Find(button).transform.Find("Label").GetComponent<TMP_Text>().text;
+    private static string Label(string button) =>
+        TestWorld.Find("Unlock Full Version Dialog").transform.Find("Panel/" + button + "/Label").GetComponent<TMP_Text>().text;
 
     private static void WaitFor(Func<bool> condition)
     {
