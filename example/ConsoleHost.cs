@@ -109,7 +109,9 @@ public static class ConsoleHost
     private static string Screen()
     {
         var text = new StringBuilder();
-        text.AppendLine("-- scene: " + SceneManager.GetActiveScene().name);
+        var scene = SceneManager.GetActiveScene().name;
+        if (scene != "")
+            text.AppendLine("-- scene: " + scene);
         foreach (var dialog in UnityEngine.Object.FindObjectsOfType<Dialog>())
         {
             text.AppendLine("== " + dialog.name);

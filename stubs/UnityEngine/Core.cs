@@ -20,16 +20,12 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Log10(float f) => (float)Math.Log10(f);
-        public static float Abs(float f) => Math.Abs(f);
         public static int Min(int a, int b) => Math.Min(a, b);
         public static float Min(float a, float b) => Math.Min(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
         public static float Max(float a, float b) => Math.Max(a, b);
-        public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 
     public static class Random
@@ -40,8 +36,6 @@ namespace UnityEngine
         /// Integers: min inclusive, max exclusive, as Unity's.
         /// </summary>
         public static int Range(int min, int max) => min >= max ? min : generator.Next(min, max);
-        public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-        public static float value => (float)generator.NextDouble();
     }
 
     [Serializable]
@@ -103,7 +97,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color red => new Color(1, 0, 0);
 
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;

@@ -35,7 +35,7 @@ namespace UnityEngine.Networking
         public override bool isDone => task.IsCompleted;
     }
 
-    public class UnityWebRequest : System.IDisposable
+    public class UnityWebRequest
     {
         private static readonly HttpClient client = new HttpClient { Timeout = System.TimeSpan.FromSeconds(30) };
 
@@ -44,7 +44,6 @@ namespace UnityEngine.Networking
 
         public string error { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-        public long responseCode { get; private set; }
 
         private UnityWebRequest(string url, WWWForm form)
         {
@@ -68,20 +67,15 @@ namespace UnityEngine.Networking
             {
                 using (var response = await client.PostAsync(url, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false))
                 {
-                    responseCode = (long)response.StatusCode;
                     downloadHandler.text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
-                        error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                        error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
             catch (System.Exception e)
             {
                 error = e.InnerException?.Message ?? e.Message;
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

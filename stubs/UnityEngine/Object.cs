@@ -66,24 +66,9 @@ namespace UnityEngine
             return (T)Prefab.Clone(original);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Prefab.Clone(original);
-        }
-
         public static void Destroy(Object obj)
         {
             Player.Destroy(obj);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Player.Destroy(obj);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Player.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -91,11 +76,6 @@ namespace UnityEngine
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
             if (go != null)
                 go.transform.root.gameObject.keepOnLoad = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return FindObjectsOfType<T>().FirstOrDefault();
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -194,11 +174,6 @@ namespace UnityEngine
             return components.Where(c => !c.isDestroyed).OfType<T>().ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>().FirstOrDefault();
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
@@ -234,7 +209,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
@@ -244,8 +218,6 @@ namespace UnityEngine
         private Transform parentRef;
 
         public Vector3 localScale = Vector3.one;
-        public Vector3 localPosition;
-        public Vector3 position;
 
         public Transform parent
         {
@@ -254,10 +226,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentRef == null ? this : parentRef.root;
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public void SetParent(Transform newParent)
         {
             parentRef?.children.Remove(this);

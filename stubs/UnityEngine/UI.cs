@@ -253,7 +253,6 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        public int sortingOrder;
     }
 
     public class CanvasGroup : Behaviour
