@@ -98,13 +98,8 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name, params Type[] components) : this(name, false)
         {
-            this.name = name;
-            transform = new Transform();
-            transform.gameObjectRef = this;
-            this.components.Add(transform);
-            Player.Register(this);
             foreach (var type in components)
                 AddComponent(type);
         }

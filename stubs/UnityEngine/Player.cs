@@ -169,8 +169,6 @@ namespace UnityEngine
 
         internal static void Deactivate(GameObject go)
         {
-            if (!go.activeSelf && go.components.All(c => !(c is Behaviour)))
-                return;
             foreach (var component in go.components.ToList())
             {
                 if (component is Behaviour behaviour && behaviour.enabled && behaviour.awoken && !behaviour.isDestroyed)
