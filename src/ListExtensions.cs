@@ -96,9 +96,8 @@ public static class ListExtensions
     public static int WrapIndex<T>(this IList<T> list, int index)
     {
         var length = list.Count;
-        // Only wraps indices down to -Count. For example, -7 with a Count of 5 gives -2. An empty
-        // list throws division by zero.
-        return (index + length) % length;
+        // Wraps any index into 0 to Count - 1. An empty list throws division by zero.
+        return (index % length + length) % length;
     }
 
     public static bool SequenceEquals<T>(this IList<T> l1, IList<T> l2)

@@ -39,6 +39,9 @@ public class HelpersTests
         Assert.True(((IList<int>)null).SequenceEquals(new List<int>()));
         Assert.False(new List<int>().SequenceEquals(new List<int> { 1 }));
         Assert.True(new List<int> { 1, 2 }.SequenceEquals(new[] { 1, 2 }));
+
+        var five = new List<int> { 10, 20, 30, 40, 50 };
+        Assert.Equal(new[] { 0, 4, 3, 3 }, Array.ConvertAll(new[] { 5, -1, -7, -12 }, i => five.WrapIndex(i)));
     }
 
     [Fact]
