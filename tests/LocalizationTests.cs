@@ -177,6 +177,12 @@ public class LocalizationTests
         group.SetAllTogglesOff();
         Assert.False(u.isOn);
         Assert.False(group.allowSwitchOff);
+        t.isOn = true;
+        u.enabled = false;
+        u.isOn = true;
+        u.enabled = true;
+        Assert.False(t.isOn);
+        Assert.Equal("off", addons.TranslationID);
         u.enabled = false;
         Assert.Throws<ArgumentException>(() => group.NotifyToggleOn(u));
     }

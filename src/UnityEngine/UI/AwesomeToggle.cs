@@ -4,8 +4,9 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
 	/// <summary>
-	/// A toggle for AwesomeToggleGroup. It is in its group while enabled. A click flips it, but the
-	/// last toggle on in a group that does not allow switching off stays on.
+	/// A toggle for AwesomeToggleGroup. It is in its group while enabled, and joining it while on turns
+	/// the others off. A click flips it, but the last toggle on in a group that does not allow
+	/// switching off stays on.
 	/// </summary>
 	public class AwesomeToggle : UIBehaviour, IToggle, IPointerClickHandler
 	{
@@ -45,8 +46,11 @@ namespace UnityEngine.UI
 
 		protected virtual void OnEnable ()
 		{
-			if (m_Group != null)
-				m_Group.RegisterToggle(this);
+			if (m_Group == null)
+				return;
+			m_Group.RegisterToggle(this);
+			if (m_IsOn)
+				m_Group.NotifyToggleOn(this);
 		}
 
 		protected virtual void OnDisable ()
