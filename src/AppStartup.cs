@@ -12,8 +12,8 @@ public class AppStartup : AppStartupBase
     private const string VersionPath = "Internal/version";
 
     private const string XorKey = "Program/userdata/xor";
-    private const string CryptKey = "Program/userdata/crypt-key-0256";
-    private const string AuthKey = "Program/userdata/auth-key-00256";
+    private const string CryptKey = "Program/userdata/crypt-key-00256";
+    private const string AuthKey = "Program/userdata/auth-key-000256";
 
     protected override void InitializePrioritizedSystems()
     {
@@ -31,7 +31,8 @@ public class AppStartup : AppStartupBase
         }
         catch (Exception)
         {
-            return Version.AsInt;
+            // No version was recorded yet: older than every version.
+            return 0;
         }
     }
 

@@ -9,7 +9,7 @@ using Xunit;
 
 public class StartTests
 {
-    private static void Start()
+    internal static void Start()
     {
         new GameObject("App Startup").AddComponent<AppStartup>();
         TestWorld.Steps(40);
@@ -45,6 +45,7 @@ public class StartTests
         }
 
         Assert.Equal(LanguageZone.de_de, Language.CurrentZone);
+        Assert.Equal("{\"Value\":" + Version.AsInt + "}", File.ReadAllText(Path.Combine(world.DataPath, "Internal/version")));
         Assert.False(Userdata.HasLicenseData() || Userdata.HasFullVersionIAP());
         Assert.Equal(Language.Get("i-want-to-purchase-app"), Label("Purchase"));
         Assert.Equal(Language.Get("restore-purchases"), Label("Restore Purchases"));

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using LegacyUserdataNamespace;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class UserdataTests
@@ -116,17 +118,23 @@ public class UserdataTests
     }
 
     [Fact]
-    public void LegacySaveIsConvertedAndKeptAsOldAndBadOnesLoadNothing()
+    public void LegacySaveIsConvertedByTheStartAndKeptAsOldAndBadOnesLoadNothing()
     {
         using var world = new TestWorld();
-        var path = SetKeys();
+        var path = Path.Combine(world.DataPath, "Internal", "userdata");
         var old = path + ".old";
+        StartTests.Start();
+        TestWorld.Click("Exit");
+        TestWorld.Steps(40);
+        Player.Reset();
         var xml = "<U><Version>300</Version><Email>a@b.c</Email><Key>K-1</Key><BoughtFullGame>true</BoughtFullGame>"
             + "<LicenseExpirationDate>2999-01-01</LicenseExpirationDate><Purchases>[\"dlc.x\",\"dlc.x\"]</Purchases></U>";
         WriteLegacy(xml);
         var legacyBytes = File.ReadAllBytes(path);
 
-        Assert.True(Userdata.Load());
+        StartTests.Start();
+        Assert.Equal("Opening Logos", SceneManager.GetActiveScene().name);
+        Assert.True(TestWorld.Find("Unlock Full Version Dialog") == null);
         Assert.Equal("a@b.c", Userdata.License.ID);
         Assert.Equal("K-1", Userdata.License.Key);
         Assert.Equal(LicenseFeatures.AllDlc, Userdata.License.Features);
@@ -151,9 +159,10 @@ public class UserdataTests
         Assert.Equal(new DateTime(2000, 1, 1), Userdata.License.DlcExpirationDate);
 
         File.Delete(old);
+        var gameAuthKey = AESThenHMACUserdataIO.GetAuthKey;
         AESThenHMACUserdataIO.GetAuthKey = () => Key32;
         WriteLegacy(xml);
-        SetKeys();
+        AESThenHMACUserdataIO.GetAuthKey = gameAuthKey;
         Assert.False(Userdata.Load());
         WriteLegacy("<U><Email>a@b.c</Email></U>");
         Assert.False(Userdata.Load());
