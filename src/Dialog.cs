@@ -169,6 +169,8 @@ public class Dialog : MonoBehaviour
 
         if (dialogAnimation != null)
             dialogAnimation.PlayOpen(isInstant);
+        else
+            OnEndOpenAnimation?.Invoke();
 
         OnOpen?.Invoke();
         delayOpenCoroutine = null;
@@ -192,12 +194,15 @@ public class Dialog : MonoBehaviour
 
         if (dialogAnimation != null)
             dialogAnimation.PlayClose(isInstant);
+        else
+            EndDialog();
 
         OnClose?.Invoke();
     }
 
     /// <summary>
-    /// Reentrant calls return early. Only the camera depth is released here, not the input context.
+    /// Reentrant calls return early. A dialog destroyed while showing gives back its input priority
+    /// and camera depth.
     /// </summary>
     public void Destroy()
     {
@@ -208,6 +213,7 @@ public class Dialog : MonoBehaviour
 
         if (isShowing)
         {
+            DecreaseGlobalContextPriority();
             DecreaseGlobalCameraDepth();
             isShowing = false;
         }
@@ -257,8 +263,8 @@ public class Dialog : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs when the close animation finishes. It destroys or hides the dialog and then reports why
-    /// it ended.
+    /// Runs when the close animation finishes, or on Close for a dialog without one. It destroys or
+    /// hides the dialog and then reports why it ended.
     /// </summary>
     private void EndDialog()
     {

@@ -38,7 +38,7 @@ public static class LanguageUtils
         }
 
         // Hyphens become underscores on both sides, so "pt_BR" and "pt-BR" both match pt-BR.
-        languageZoneString ??= PreciseLocale.GetLanguageID().Replace("-", "_").ToLower();
+        languageZoneString = (languageZoneString ?? PreciseLocale.GetLanguageID()).Replace("-", "_").ToLower();
 
         foreach (var language in languagesWithMatchingIso639_1)
         {

@@ -122,7 +122,7 @@ public class ListSlice<T> : IList<T>
     {
         for (int i = startIndex; i < endIndex; i++)
         {
-            if (list[i].Equals(item))
+            if (EqualityComparer<T>.Default.Equals(list[i], item))
             {
                 // The result is relative to the slice. A match at list[7] in a slice starting at 5
                 // gives 2.

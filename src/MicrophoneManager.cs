@@ -87,7 +87,7 @@ public class MicrophoneManager : MonoBehaviour
 		}
 
 		// Raised each frame only after a successful start and while not paused.
-		OnUpdate.Invoke();
+		OnUpdate?.Invoke();
 	}
 
 	public void StartListening(string micName, Action onSuccess, Action<StartListeningError> onContinueWithErrors, int nFramesToDelay = 5)
@@ -122,7 +122,7 @@ public class MicrophoneManager : MonoBehaviour
 		{
 			// An unknown name becomes null, which Unity's Microphone treats as the default device.
 			activeMicrophoneName = ProcessActiveMicrophone(micName, devices);
-			inputSampleRate = CalculateInputSampleRate(micName);
+			inputSampleRate = CalculateInputSampleRate(activeMicrophoneName);
 		}
 
 		startMicrophoneRoutine = StartCoroutine(StartMicrophoneRoutine(micName, onSuccess, nFramesToDelay));
@@ -264,6 +264,8 @@ public class MicrophoneManager : MonoBehaviour
 		// Checked again after the loop to tell a timeout from a successful start.
 		if (Microphone.GetPosition(activeMicrophoneName) <= 0)
 		{
+			// Not initialized yet, so StopListening leaves the recording to end here.
+			Microphone.End(activeMicrophoneName);
 			StopListening();
 			ShowErrorMessage(StartListeningError.ErrorTimeout);
 			yield break;

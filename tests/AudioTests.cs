@@ -44,6 +44,11 @@ public class AudioTests
         Assert.True(Microphone.IsRecording("Desk"));
         Assert.False(Microphone.IsRecording("Headset"));
         Assert.Equal(16000, manager.InputSampleRate);
+
+        var unheard = new GameObject("Unheard").AddComponent<MicrophoneManager>();
+        unheard.StartListening("Headset", () => successes++, fail, 0);
+        TestWorld.Steps(3);
+        Assert.Equal(3, successes);
     }
 
     [Fact]

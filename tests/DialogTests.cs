@@ -60,6 +60,15 @@ public class DialogTests
         Player.Step();
         Assert.Equal((1, 1, 1), (confirms, cancels, cancelEnds));
         Assert.False(kept == null || kept.gameObject.activeSelf);
+
+        var still = ConfirmationDialog.Create("Still?");
+        typeof(Dialog).GetField("dialogAnimation", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(still, null);
+        still.OnEndOpenAnimation += () => openEnds++;
+        Player.Step();
+        Assert.Equal(2, openEnds);
+        TestWorld.Click("Confirm");
+        Player.Step();
+        Assert.True(still == null);
     }
 
     [Fact]

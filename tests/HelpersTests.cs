@@ -57,6 +57,12 @@ public class HelpersTests
         Assert.Equal(new[] { 0, 1, 20, 4, 5 }, list);
         Assert.Equal(new[] { 20, 4 }, slice.ToList());
         Assert.Equal(1, slice.IndexOf(4));
+
+        var names = new List<string> { "a", null, "b" };
+        var nameSlice = names.GetListSlice(0, 3);
+        Assert.Equal(2, nameSlice.IndexOf("b"));
+        Assert.True(nameSlice.Remove(null));
+        Assert.Equal(new[] { "a", "b" }, names);
     }
 
     private class Ping
