@@ -24,7 +24,7 @@ public abstract class AppStartupBase : MonoBehaviour
         InitializePrioritizedSystems();
 
         int lastRunVersion = LoadLastRunAppVersion();
-        if (lastRunVersion != 35501)
+        if (lastRunVersion != Version.AsInt)
             RunPrioritizedCompatibilityUpdates(lastRunVersion);
 
         if (!Userdata.Load())
@@ -67,7 +67,7 @@ public abstract class AppStartupBase : MonoBehaviour
     private IEnumerator RunCompatibilityUpdates_Internal()
     {
         int lastRunVersion = LoadLastRunAppVersion();
-        if (lastRunVersion != 35501)
+        if (lastRunVersion != Version.AsInt)
         {
             foreach (CompatibilityUpdater c in updaters)
             {

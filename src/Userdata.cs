@@ -168,7 +168,7 @@ public class Userdata
     public static void LoadDefault()
     {
         SetInstance(new Userdata());
-        instance.appVersion = 35501;
+        instance.appVersion = Version.AsInt;
         CheckAppFeatures();
     }
 
@@ -202,7 +202,7 @@ public class Userdata
         if (userdata != null)
         {
             RunCompatibilityUpdates();
-            instance.appVersion = 35501;
+            instance.appVersion = Version.AsInt;
             CheckAppFeatures();
             OnUserdataLoaded?.Invoke();
         }

@@ -3,7 +3,7 @@ public static class Version
     /// <summary>
     /// MMmmff packing: 35501 is major 3, minor 55, fix 01, shown as "v3.55.01".
     /// </summary>
-    public const int AsInt = 35501;
+    public const int AsInt = VersionConfiguration.Version;
     public static string AsString => string.Format("v{0}", GetVersionAsString(AsInt));
 
     public static string GetVersionAsString(int version)
