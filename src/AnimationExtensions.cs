@@ -131,21 +131,11 @@ public static class AnimationExtensions
     {
         // An empty component returns true here and in IsBackwards. A state with speed 0 counts as
         // both forward and backward.
-        return System.Linq.Enumerable.All(anim.Cast<AnimationState>(),
-            (AnimationState state) =>
-            {
-                return state.speed >= 0f;
-            }
-        );
+        return anim.Cast<AnimationState>().All(state => state.speed >= 0f);
     }
 
     public static bool IsBackwards(this Animation anim)
     {
-        return System.Linq.Enumerable.All(anim.Cast<AnimationState>(),
-            (AnimationState state) =>
-            {
-                return state.speed <= 0f;
-            }
-        );
+        return anim.Cast<AnimationState>().All(state => state.speed <= 0f);
     }
 }

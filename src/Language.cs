@@ -29,7 +29,7 @@ public static class Language
 
         // For de_de this is "Localization/Localization de-DE". The sheet must be a TextAsset at
         // that Resources path.
-        string path = "Localization/Localization";
+        string path = LanguageConfiguration.TranslationFilePath;
         path += " " + zone.ToZoneName();
         var csv = Ideafixxxer.CsvParser.CsvParser.Parse(Resources.Load<UnityEngine.TextAsset>(path).text);
         // Row 0 is the header. Its cells must include the zone name, because that column supplies
@@ -120,20 +120,17 @@ public static class Language
             var str = translationPair.Value;
             for (var i = 0; i < str.Length; i++)
             {
-                var cha = str[i];
-                result.Add(cha);
+                result.Add(str[i]);
             }
         }
 
         foreach (var translationListPair in translationLists)
         {
-            foreach (var value in translationListPair.Value)
+            foreach (var str in translationListPair.Value)
             {
-                var str = value;
                 for (var i = 0; i < str.Length; i++)
                 {
-                    var cha = str[i];
-                    result.Add(cha);
+                    result.Add(str[i]);
                 }
             }
         }

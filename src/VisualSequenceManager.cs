@@ -65,26 +65,17 @@ public class VisualSequenceManager
 
 		public static List<KeyCode> GetDefaultForwardKeys()
 		{
-			List<KeyCode> list = new List<KeyCode>();
-			list.Add(KeyCode.Space);
-			list.Add(KeyCode.Return);
-			list.Add(KeyCode.KeypadEnter);
-			list.Add(KeyCode.Mouse0);
-			return list;
+			return new List<KeyCode> { KeyCode.Space, KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Mouse0 };
 		}
 
 		public static List<KeyCode> GetDefaultBackwardKeys()
 		{
-			List<KeyCode> list = new List<KeyCode>();
-			list.Add(KeyCode.LeftArrow);
-			return list;
+			return new List<KeyCode> { KeyCode.LeftArrow };
 		}
 
 		public static List<KeyCode> GetDefaultForcedEndKeys()
 		{
-			List<KeyCode> list = new List<KeyCode>();
-			list.Add(KeyCode.Escape);
-			return list;
+			return new List<KeyCode> { KeyCode.Escape };
 		}
 	}
 	
