@@ -38,7 +38,7 @@ namespace UnityEngine.UI
 		private bool AnyOtherToggleOn ()
 		{
 			foreach (var toggle in m_Group.ActiveToggles()) {
-				if (toggle != (IToggle)this)
+				if (toggle != this)
 					return true;
 			}
 			return false;
